@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class PathShow : MonoBehaviour {
+  public Transform[] Nodes;
+    
+  void OnDrawGizmos () {
+    // The result includes this object's own transform, which the name filter drops along with any
+    // child of the same name.
+    Nodes = gameObject.GetComponentsInChildren<Transform> ();
+    GameObject temp = gameObject;
+    Transform[] NodeNames = System.Array.FindAll (Nodes, delegate (Transform child) {
+      if (child.name != temp.name) {
+        return true;
+      } else {
+        return false;
+      }
+    });
+
+    Gizmos.color = Color.red;
+    // Lines join consecutive nodes in hierarchy order, with no line from the last back to the
+    // first.
+    for (int i = 0; i < NodeNames.Length - 1; i++) {
+      Gizmos.DrawLine (NodeNames[i].position, NodeNames[i + 1].position);
+    }
+  }
+}
