@@ -53,9 +53,7 @@ public static class Example {
     parking.Truck = truck;
     parking.parent = deck;
     parking.parkedPos = Make ("ParkedPos", deck.transform).transform;
-    parking.parkedPos.localPosition = new Vector3 (0, 1, 0);
     parking.roboFinalPos = Make ("RoboFinalPos", deck.transform).transform;
-    parking.roboFinalPos.localPosition = new Vector3 (0, 1, -2);
     parking.vehicle = vehicle;
     parking.robot = robot;
     parking.parkingImage = Make ("ParkingImage").AddComponent<Image> ();
@@ -88,7 +86,6 @@ public static class Example {
     traffic.brakePower = 2;
     traffic.delayTime = 3;
 
-    // 60 frames a second until the level is over or its time has run out.
     int second = 0;
     for (int frame = 1; frame <= 60 * timer.levelTime && !LevelManager.isOver; frame++) {
       PlayerLoop.Run (1 / 60f);

@@ -13,7 +13,6 @@ namespace UnityEngine {
       PlayerLoop.scene.Remove (obj as GameObject);
     }
 
-    // No scene is ever loaded here.
     public static void DontDestroyOnLoad (Object target) {
     }
   }
@@ -54,7 +53,6 @@ namespace UnityEngine {
       return component;
     }
 
-    // Calls the named method, private ones too, on each MonoBehaviour of this object.
     public void SendMessage (string methodName, object value = null) {
       foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour> ().ToList ()) {
         behaviour.Call (methodName, value);
@@ -66,7 +64,7 @@ namespace UnityEngine {
     public GameObject gameObject { get; internal set; }
     public Transform transform => gameObject.transform;
     public string tag => gameObject.tag;
-    public override string name { get => gameObject.name; set => gameObject.name = value; }
+    public override string name => gameObject.name;
     public T GetComponent<T> () => gameObject.GetComponent<T> ();
   }
 
@@ -191,7 +189,6 @@ namespace UnityEngine {
       this.w = w;
     }
 
-    // For a unit quaternion, as every rotation is.
     public static Quaternion Inverse (Quaternion q) => new Quaternion (-q.x, -q.y, -q.z, q.w);
 
     public static Quaternion operator * (Quaternion a, Quaternion b) => new Quaternion (
@@ -201,8 +198,8 @@ namespace UnityEngine {
       a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
     public static Vector3 operator * (Quaternion q, Vector3 v) {
-      float tx = 2 * (q.y * v.z - q.z * v.y), ty = 2 * (q.z * v.x - q.x * v.z), tz = 2 * (q.x * v.y - q.y * v.x);
-      return new Vector3 (v.x + q.w * tx + q.y * tz - q.z * ty, v.y + q.w * ty + q.z * tx - q.x * tz, v.z + q.w * tz + q.x * ty - q.y * tx);
+      Quaternion rotated = q * new Quaternion (v.x, v.y, v.z, 0) * Inverse (q);
+      return new Vector3 (rotated.x, rotated.y, rotated.z);
     }
   }
 
@@ -227,7 +224,7 @@ namespace UnityEngine {
     public override string ToString () => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
   }
 
-  // The clock, scaled by timeScale; no level is loaded after the first, so timeSinceLevelLoad is time.
+  // Scaled by timeScale; no level is loaded after the first.
   public static class Time {
     public static float time { get; internal set; }
     public static float deltaTime { get; internal set; }
@@ -241,7 +238,6 @@ namespace UnityEngine {
 
   public static class Application {
     public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-    // The device's state; settable here.
     public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     public static event Action quitting;
 
@@ -250,7 +246,6 @@ namespace UnityEngine {
     }
   }
 
-  // Kept in memory.
   public static class PlayerPrefs {
     static Dictionary<string, int> values = new Dictionary<string, int> ();
 
@@ -261,7 +256,6 @@ namespace UnityEngine {
     public static int GetInt (string key, int defaultValue = 0) => values.GetValueOrDefault (key, defaultValue);
   }
 
-  // The stand-in's drawing: one line of text a line drawn.
   public static class Gizmos {
     public static Color color;
 
@@ -270,14 +264,13 @@ namespace UnityEngine {
     }
   }
 
-  // The host's frame loop, the stand-in's own.
   public static class PlayerLoop {
     internal static List<GameObject> scene = new List<GameObject> ();
     internal static List<(float time, MonoBehaviour behaviour, string methodName)> invokes = new List<(float, MonoBehaviour, string)> ();
 
     static List<MonoBehaviour> Running () => scene.Where (o => o.activeSelf).SelectMany (o => o.components.OfType<MonoBehaviour> ()).Where (b => b.enabled).ToList ();
 
-    // One frame: the clock moves, Start for each new behaviour, Update for each, then the Invokes that are due.
+    // One frame: the clock moves, then Start, Update and the Invokes that are due.
     public static void Run (float deltaTime) {
       Time.deltaTime = deltaTime * Time.timeScale;
       Time.time += Time.deltaTime;
@@ -294,12 +287,11 @@ namespace UnityEngine {
       }
     }
 
-    // A new scene: nothing in it, no pending Invokes, the clock at zero.
+    // A new scene, with the clock at zero.
     public static void Clear () {
       scene.Clear ();
       invokes.Clear ();
       Time.time = 0;
-      Time.deltaTime = 0;
       Time.timeScale = 1;
     }
   }
