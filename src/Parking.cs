@@ -81,9 +81,8 @@ public class Parking : MonoBehaviour {
         } else
           PlayerPrefs.SetInt ("player", 0);
       }
+      changeBtton.SetActive (false);
     }
-    // Any collider hides the button, but only tagged ones show it again on exit.
-    changeBtton.SetActive (false);
   }
 
   void OnTriggerExit (Collider collider) {

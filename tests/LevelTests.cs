@@ -124,6 +124,8 @@ public class LevelTests {
     Parking parking = Zone (false, "body");
     GameObject vehicle = parking.vehicle;
     Collider body = vehicle.GetComponent<BoxCollider> ();
+    parking.gameObject.SendMessage ("OnTriggerEnter", new GameObject ("Car") { tag = "Enemy" }.AddComponent<BoxCollider> ());
+    Assert.True (parking.changeBtton.activeSelf);
     parking.gameObject.SendMessage ("OnTriggerEnter", body);
     Frames (2);
     Assert.False (parking.changeBtton.activeSelf);
