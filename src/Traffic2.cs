@@ -76,18 +76,17 @@ public class Traffic2 : MonoBehaviour {
     wheelColliders[3].brakeTorque = (brakePower) * (GetComponent<Rigidbody> ().mass * brakePower);
 
   }
-  /// <summary>
-  /// One exit releases the brakes even if another tagged collider is still inside.
-  /// </summary>
+  int vehiclesAhead;
   void OnTriggerEnter (Collider collider) {
     if (collider.tag == "Player" || collider.tag == "Enemy") {
+      vehiclesAhead++;
       applybrakes = true;
     }
   }
 
   void OnTriggerExit (Collider collider) {
     if (collider.tag == "Player" || collider.tag == "Enemy") {
-      applybrakes = false;
+      applybrakes = --vehiclesAhead > 0;
     }
   }
   public void AccidentHappened () {

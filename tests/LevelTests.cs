@@ -296,15 +296,16 @@ public class LevelTests {
     Frames (1);
     Assert.Equal (0, car.currentindex);
 
-    foreach (string tag in new[] { "Player", "Enemy" }) {
-      Collider other = new GameObject (tag) { tag = tag }.AddComponent<BoxCollider> ();
-      car.gameObject.SendMessage ("OnTriggerEnter", other);
-      Frames (1);
-      Assert.All (car.wheelColliders, wheel => Assert.Equal (2000, wheel.brakeTorque));
-      car.gameObject.SendMessage ("OnTriggerExit", other);
-      Frames (1);
-      Assert.All (car.wheelColliders, wheel => Assert.Equal (0, wheel.brakeTorque));
-    }
+    Collider player = new GameObject ("Player") { tag = "Player" }.AddComponent<BoxCollider> ();
+    Collider enemy = new GameObject ("Enemy") { tag = "Enemy" }.AddComponent<BoxCollider> ();
+    car.gameObject.SendMessage ("OnTriggerEnter", player);
+    car.gameObject.SendMessage ("OnTriggerEnter", enemy);
+    car.gameObject.SendMessage ("OnTriggerExit", player);
+    Frames (1);
+    Assert.All (car.wheelColliders, wheel => Assert.Equal (2000, wheel.brakeTorque));
+    car.gameObject.SendMessage ("OnTriggerExit", enemy);
+    Frames (1);
+    Assert.All (car.wheelColliders, wheel => Assert.Equal (0, wheel.brakeTorque));
 
     car.AccidentHappened ();
     Assert.All (car.wheelColliders, wheel => Assert.False (wheel.enabled));
