@@ -154,7 +154,7 @@ public class LevelTests {
 
     Animation truck = parking.Truck.GetComponent<Animation> ();
     PlayerLoop.Run (1.9f);
-    Assert.False (truck.isPlaying);
+    Assert.False (truck.IsPlaying ("Up"));
     PlayerLoop.Run (0.2f);
     Assert.True (truck.IsPlaying ("Up"));
     PlayerLoop.Run (4.2f);
@@ -171,7 +171,7 @@ public class LevelTests {
     Assert.False (parking.manager.levelComplete.activeSelf);
     PlayerLoop.Run (0.3f);
     Assert.True (parking.manager.levelComplete.activeSelf);
-    Assert.False (parking.Truck.GetComponent<Animation> ().isPlaying);
+    Assert.False (parking.Truck.GetComponent<Animation> ().IsPlaying ("Up"));
     Assert.False (GameObject.Find ("TruckCamera").GetComponent<Camera> ().enabled);
   }
 
@@ -250,10 +250,10 @@ public class LevelTests {
 
     buttons.change ();
     Assert.Same (buttons.offSprite, image.sprite);
-    Assert.False (animation.isPlaying);
+    Assert.False (animation.IsPlaying (""));
     buttons.change ();
     Assert.Same (buttons.onSprite, image.sprite);
-    Assert.True (animation.isPlaying);
+    Assert.True (animation.IsPlaying (""));
     buttons.camChange ();
     Assert.True (inner.enabled);
     Assert.False (main.enabled);

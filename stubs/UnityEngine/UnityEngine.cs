@@ -149,7 +149,6 @@ namespace UnityEngine {
 
   public class Animation : Behaviour {
     string playing;
-    public bool isPlaying => playing != null;
 
     public void Play (string animation = "") {
       playing = animation;
@@ -234,7 +233,7 @@ namespace UnityEngine {
 
   public enum RuntimePlatform { OSXEditor, LinuxPlayer }
 
-  public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+  public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
   public static class Application {
     public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
