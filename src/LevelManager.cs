@@ -12,7 +12,7 @@ public class LevelManager : MonoBehaviour {
   }
 
   // 1 is a completed mission; any other reason (3 is time up) fails the level.
-  public void levleOver (int reason) {
+  public void levelOver (int reason) {
     isOver = true;
     if (reason == 1) {
       levelComplete.SetActive (true);

@@ -24,6 +24,6 @@ public class LevelTimer : MonoBehaviour {
   }
 
   public void timeUp () {
-    manager.levleOver (3);
+    manager.levelOver (3);
   }
 }

@@ -93,7 +93,7 @@ public class Parking : MonoBehaviour {
   }
 
   public void missionCompleted () {
-    manager.levleOver (1);
+    manager.levelOver (1);
   }
 
   void moveUp () {

@@ -33,7 +33,7 @@ public class RobotParking : MonoBehaviour {
     // Guards against ending the level twice if the trigger fires again.
     if (!once) {
       once = true;
-      manager.levleOver (1);
+      manager.levelOver (1);
     }
   }
 }

@@ -56,7 +56,7 @@ public class LevelTests {
     // A mission completed first leaves no failed panel when the time runs out.
     manager = Countdown ();
     Frames (1);
-    manager.levleOver (1);
+    manager.levelOver (1);
     Frames (1300, 0.1f);
     Assert.False (manager.levelFailed.activeSelf);
   }
