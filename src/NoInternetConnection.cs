@@ -6,15 +6,15 @@ public class NoInternetConnection : MonoBehaviour {
   /// <summary>
   /// Shared across scenes so only one instance watches the connection.
   /// </summary>
-  static NoInternetConnection nointernetConnnection;
+  static NoInternetConnection instance;
   float cachetimescale;
   bool internetDisconnected = false;
 
   // Use this for initialization
   void Start () {
     // The first instance survives scene loads and any later copy destroys itself.
-    if (nointernetConnnection == null) {
-      nointernetConnnection = this;
+    if (instance == null) {
+      instance = this;
       DontDestroyOnLoad (this.gameObject);
     } else {
       Destroy (this.gameObject);

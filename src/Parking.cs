@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class Parking : MonoBehaviour {
   private bool parked;
   private bool inParking;
-  private float value;
+  private float progress;
   public Image parkingImage;
   public LevelManager manager;
   public Transform parkedPos;
@@ -14,7 +14,7 @@ public class Parking : MonoBehaviour {
   public GameObject parent;
   public GameObject robot;
   public Transform roboFinalPos;
-  Animation animm;
+  Animation truckAnimation;
   GameObject TruckCamera;
   public GameObject[] parkingObjs;
   public GameObject changeBtton;
@@ -22,7 +22,7 @@ public class Parking : MonoBehaviour {
   public bool save;
 
   void Start () {
-    animm = Truck.GetComponent<Animation> ();
+    truckAnimation = Truck.GetComponent<Animation> ();
     TruckCamera = GameObject.Find ("TruckCamera");
   }
 
@@ -31,8 +31,8 @@ public class Parking : MonoBehaviour {
     // Progress grows 0.01 per frame while a vehicle stays inside, so locking takes about 100
     // frames; leaving resets it to zero.
     if (inParking && !parked) {
-      if (value < 1) {
-        value += 0.01f;
+      if (progress < 1) {
+        progress += 0.01f;
       } else {
         // Setting parked first makes the locking block run only once.
         parked = true;
@@ -64,10 +64,10 @@ public class Parking : MonoBehaviour {
         }
       }
 
-      parkingImage.fillAmount = value;
+      parkingImage.fillAmount = progress;
     } else {
       parkingImage.fillAmount = 0;
-      value = 0;
+      progress = 0;
     }
   }
 
@@ -97,7 +97,7 @@ public class Parking : MonoBehaviour {
   }
 
   void moveUp () {
-    animm.Play ("Up");
+    truckAnimation.Play ("Up");
     Invoke ("missionCompleted", 4.5f);
   }
 }

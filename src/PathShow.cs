@@ -8,7 +8,7 @@ public class PathShow : MonoBehaviour {
     // child of the same name.
     Nodes = gameObject.GetComponentsInChildren<Transform> ();
     GameObject temp = gameObject;
-    Transform[] NodeNames = System.Array.FindAll (Nodes, delegate (Transform child) {
+    Transform[] pathNodes = System.Array.FindAll (Nodes, delegate (Transform child) {
       if (child.name != temp.name) {
         return true;
       } else {
@@ -19,8 +19,8 @@ public class PathShow : MonoBehaviour {
     Gizmos.color = Color.red;
     // Lines join consecutive nodes in hierarchy order, with no line from the last back to the
     // first.
-    for (int i = 0; i < NodeNames.Length - 1; i++) {
-      Gizmos.DrawLine (NodeNames[i].position, NodeNames[i + 1].position);
+    for (int i = 0; i < pathNodes.Length - 1; i++) {
+      Gizmos.DrawLine (pathNodes[i].position, pathNodes[i + 1].position);
     }
   }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class Traffic2 : MonoBehaviour {
   public Transform[] paths;
-  List<Transform> newArray;
+  List<Transform> newPaths;
   public bool gotaccident { get; set; }
   public string startPoint;
   void Start () {
@@ -108,14 +108,14 @@ public class Traffic2 : MonoBehaviour {
   /// </summary>
   void CreateNewSetUP () {
 
-    newArray = new List<Transform> ();
+    newPaths = new List<Transform> ();
     for (int i = 0; i < paths.Length; i++) {
       if (paths[i].name == startPoint) {
         for (int j = i; j < paths.Length; j++) {
-          newArray.Add (paths[j]);
+          newPaths.Add (paths[j]);
         }
         for (int j = 0; j < int.Parse (startPoint) - 1; j++) {
-          newArray.Add (paths[j]);
+          newPaths.Add (paths[j]);
         }
       }
     }
