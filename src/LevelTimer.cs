@@ -15,7 +15,7 @@ public class LevelTimer : MonoBehaviour {
     // Seconds left in whole seconds, e.g. levelTime 125 after 5.7 s gives 120, shown below as "2:
     // 0" with no zero padding.
     timeShow = levelTime - ((int) Time.timeSinceLevelLoad);
-    timerText.GetComponent<UnityEngine.UI.Text> ().text = (timeShow / 60).ToString () + ": " + (timeShow % 60).ToString ();
+    timerText.GetComponent<Text> ().text = (timeShow / 60).ToString () + ": " + (timeShow % 60).ToString ();
     // Fires only on the frame where exactly zero is left; isOver stops it firing again.
     if (!LevelManager.isOver && LevelManager.isStarted && !LevelManager.isPaused && timeShow == 0) {
       LevelManager.isOver = true;

@@ -7,9 +7,8 @@ public class PathShow : MonoBehaviour {
     // The result includes this object's own transform, which the name filter drops along with any
     // child of the same name.
     Nodes = gameObject.GetComponentsInChildren<Transform> ();
-    GameObject temp = gameObject;
     Transform[] pathNodes = System.Array.FindAll (Nodes, delegate (Transform child) {
-      if (child.name != temp.name) {
+      if (child.name != name) {
         return true;
       } else {
         return false;

@@ -17,8 +17,8 @@ public class RobotParking : MonoBehaviour {
       playerControls.SetActive (false);
       // Local pose is copied, so it matches parkedPos in world space only when both share a
       // parent.
-      robot.transform.localPosition = parkedPos.transform.localPosition;
-      robot.transform.localRotation = parkedPos.transform.localRotation;
+      robot.transform.localPosition = parkedPos.localPosition;
+      robot.transform.localRotation = parkedPos.localRotation;
 
       missionCompleted ();
     }

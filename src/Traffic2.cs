@@ -22,7 +22,7 @@ public class Traffic2 : MonoBehaviour {
       Applysteer ();
     } else if (currentTime < Time.time) {
       gotaccident = false;
-      transform.position = new Vector3 (paths[currentindex].position.x, paths[currentindex].position.y, paths[currentindex].position.z);
+      transform.position = paths[currentindex].position;
       GetComponent<Rigidbody> ().centerOfMass = com.localPosition;
       foreach (WheelCollider wheel in wheelColliders) {
         wheel.enabled = true;
@@ -44,8 +44,8 @@ public class Traffic2 : MonoBehaviour {
   public int currentindex;
   void ApplyThrottle () {
     // Indices 2 and 3 are driven and 0 and 1 steer; maxSpeed is used as motor torque.
-    wheelColliders[2].motorTorque = (maxSpeed);
-    wheelColliders[3].motorTorque = (maxSpeed);
+    wheelColliders[2].motorTorque = maxSpeed;
+    wheelColliders[3].motorTorque = maxSpeed;
     wheelColliders[0].brakeTorque = 0;
     wheelColliders[1].brakeTorque = 0;
     wheelColliders[2].brakeTorque = 0;
